@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using Solvelia.ziplib.zip;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace Brarolio
 {

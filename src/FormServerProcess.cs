@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using Brarolio.lorrevex;
-using Brarolio.Properties;
 using Brarolio.lorrevex.srv;
 
 namespace Brarolio

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Data.Odbc;
-using Excel;
-using dao;
 using System.Xml;
 using System.Xml.Schema;
 using System.IO;
