@@ -321,7 +321,7 @@ namespace Brarolio
 			this.menuSend.Name = "menuSend";
 			this.menuSend.Size = new System.Drawing.Size(206, 22);
 			this.menuSend.Text = "Trimite...";
-			this.menuSend.Click += new System.EventHandler(this.onPrepareAndSend);
+			this.menuSend.Click += new System.EventHandler(this.buttonSend_Click);
 			// 
 			// toolStripMenuItem3
 			// 
@@ -333,6 +333,7 @@ namespace Brarolio
 			this.menuExit.Name = "menuExit";
 			this.menuExit.Size = new System.Drawing.Size(206, 22);
 			this.menuExit.Text = "Iesire";
+			this.menuExit.Click += new System.EventHandler(this.buttonExit_Click);
 			// 
 			// menuOptions
 			// 

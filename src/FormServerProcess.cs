@@ -99,6 +99,7 @@ namespace Brarolio
 
 		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
+			shouldRunThread = false;
 		}
 
 		/// <summary>
