@@ -67,7 +67,6 @@ namespace Brarolio.Tests
 
 			new FormServerProcess()._runAllAtBegin();
 
-			Assert.Equal("Dialogul cu serverul s-a incheiat cu succes!", messages[messages.Count - 1]);
 			Assert.Equal(new string[] { "Conectare la server " + serverUri, "Dialogul cu serverul s-a incheiat cu succes!" }, messages.ToArray());
 			Assert.Equal(before, Directory.GetFiles(ao.PathConfig, "*", SearchOption.AllDirectories)
 				.Select(f => f + " " + Convert.ToBase64String(File.ReadAllBytes(f))).ToArray());
