@@ -18,6 +18,7 @@ namespace PortalStandIn
 	public class Portal
 	{
 		private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
+		private const string BadToken = "V|fail|Sesiune invalida, autentificati-va din nou.";
 		private string folder;
 		private Hashtable tokens = Hashtable.Synchronized(new Hashtable());
 		private HttpListener listener = new HttpListener();
@@ -99,9 +100,9 @@ namespace PortalStandIn
 				return text(login(fields["email"], fields["secret"]));
 			bool tokenOk = fields["secret"] != null && tokens.ContainsKey(fields["secret"]);
 			if (action == "config")
-				return text(tokenOk ? configList() : "V|fail|Sesiune invalida, autentificati-va din nou.");
+				return text(tokenOk ? configList() : BadToken);
 			if (action == "upload")
-				return text(tokenOk ? upload(fields, zip) : "V|fail|Sesiune invalida, autentificati-va din nou.");
+				return text(tokenOk ? upload(fields, zip) : BadToken);
 			string[] parts = action.Split('/');
 			if (parts.Length == 3 && parts[0] == "file" && (parts[1] == "xml" || parts[1] == "xsd"))
 			{

@@ -25,8 +25,6 @@ namespace Brarolio.Tests
 		public PortalTests()
 		{
 			TestData.CopyFolder(TestData.PortalFolder, portalFolder);
-			TestData.CopyFolder(Path.Combine(TestData.PortalFolder, "xml"), Path.Combine(portalFolder, "xml"));
-			TestData.CopyFolder(Path.Combine(TestData.PortalFolder, "xsd"), Path.Combine(portalFolder, "xsd"));
 			int port = TestData.FreePort();
 			serverUri = "http://localhost:" + port + "/";
 			portal = new Portal(portalFolder);
@@ -62,14 +60,14 @@ namespace Brarolio.Tests
 		public void StartRunInStepWithThePortalChangesNothing()
 		{
 			AppOptions ao = signIn(TestData.Password);
-			string[] before = Directory.GetFiles(ao.PathConfig, "*", SearchOption.AllDirectories)
+			Func<string[]> configFiles = () => Directory.GetFiles(ao.PathConfig, "*", SearchOption.AllDirectories)
 				.Select(f => f + " " + Convert.ToBase64String(File.ReadAllBytes(f))).ToArray();
+			string[] before = configFiles();
 
 			new FormServerProcess()._runAllAtBegin();
 
 			Assert.Equal(new string[] { "Conectare la server " + serverUri, "Dialogul cu serverul s-a incheiat cu succes!" }, messages.ToArray());
-			Assert.Equal(before, Directory.GetFiles(ao.PathConfig, "*", SearchOption.AllDirectories)
-				.Select(f => f + " " + Convert.ToBase64String(File.ReadAllBytes(f))).ToArray());
+			Assert.Equal(before, configFiles());
 		}
 
 		[Fact]

@@ -53,6 +53,8 @@ namespace Brarolio.Tests
 			Directory.CreateDirectory(to);
 			foreach (string file in Directory.GetFiles(from))
 				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+			foreach (string dir in Directory.GetDirectories(from))
+				CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
 		}
 
 		/// <summary>The sample report with one change, written to a new folder.</summary>
