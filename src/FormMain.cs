@@ -510,8 +510,8 @@ namespace Brarolio
 			this.buttonConfigure.Enabled = !this.isSending && !this.isProcessing;
 			this.buttonExit.Enabled = !this.isSending && !this.isProcessing;
 			
-			this.buttonRemove.Enabled = hasSelectedItems;
-			this.buttonSend.Enabled = canProcessFiles;
+			this.buttonRemove.Enabled = this.buttonRemove.Enabled && hasSelectedItems;
+			this.buttonSend.Enabled = this.buttonSend.Enabled && canProcessFiles;
 			this.buttonConfigure.Enabled = !this.isSending && !this.isProcessing;
 			
 			// The menu items copy the final button states, so they must stay after the button
@@ -544,10 +544,17 @@ namespace Brarolio
                         if (!isValidXML(fileName))
                         {
                             // The cleaned copy is written to the temp folder under the original
-                            // file name. The list then shows and analyzes that copy, not the
-                            // chosen file, so two chosen files with the same name map to the same
-                            // temp path.
-                            string tempFileName = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(fileName);
+                            // file name, prefixed with the hash of the chosen file's full path.
+                            // The list then shows and analyzes that copy, so two chosen files with
+                            // the same name get their own copies, and the same file chosen again
+                            // is found in the list by its copy.
+                            string tempFileName = System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(fileName).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(fileName);
+
+                            if (alreadyHasFile(tempFileName))
+                            {
+                                MessageBox.Show("Fisierul " + fileName + " exista deja in lista!", "Eroare adaugare", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                continue;
+                            }
 
                             removeInvalidChars(fileName);
 
@@ -791,6 +798,8 @@ namespace Brarolio
                 {
                     string newPath = folderBrowserDialog.SelectedPath;
 
+                    bool saveFailed = false;
+
                     if (htFilesToServer != null && htFilesToServer.Count >= 0)
                     {
                         foreach (System.Collections.DictionaryEntry entry in htFilesToServer)
@@ -811,18 +820,21 @@ namespace Brarolio
                                     newName++;
                                 }
 
-                                // The file is copied and then deleted. A failure is swallowed per
-                                // file, so one file cannot stop the others from being saved.
+                                // The file is copied and then deleted. A failure is shown per file,
+                                // so one file cannot stop the others from being saved.
                                 System.IO.File.Copy(sourcePath, destinationFile);
                                 System.IO.File.Delete(sourcePath);
                             }
-                            catch (Exception)
-                            {                                    
+                            catch (Exception ex)
+                            {
+                                saveFailed = true;
+                                MessageBox.Show("Eroare la salvarea fisierului " + (string)entry.Value + ": " + ex.Message, "Eroare salvare", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             } 
                         }
 
                         //mesaj de salvare in folder selectat
-                        MessageBox.Show("Fisierele au fost salvate in " + newPath + "!", "Fisiere salvate",
+                        if (!saveFailed)
+                            MessageBox.Show("Fisierele au fost salvate in " + newPath + "!", "Fisiere salvate",
                                  MessageBoxButtons.OK,
                                  MessageBoxIcon.Information);
                        
@@ -915,7 +927,7 @@ namespace Brarolio
                 ListFileClass lf = (ListFileClass)item.Tag;
                 if (lf == null && item.Text == file)
                     return true;
-                if (lf.Source == file)
+                if (lf != null && lf.Source == file)
                     return true;
             }
 			
@@ -957,10 +969,10 @@ namespace Brarolio
         private void removeInvalidChars(string file)
         {
             //creeaza fisierul
-            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(file));
+            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(file).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(file));
             fileRemoveInvalidChars.Close();
 
-            string fileCorrectSintax = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(file);
+            string fileCorrectSintax = System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(file).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(file);
 
             if (System.IO.File.Exists(fileCorrectSintax) == true)
             {
@@ -982,7 +994,7 @@ namespace Brarolio
                 //compilam pattern ul si ii aplicam proprietatile cerute
                 System.Text.RegularExpressions.Regex rg = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.IgnorePatternWhitespace);
 
-                string sequence = fullNoXml;
+                string sequence = allWithoutInvalidChars;
 
                 System.Text.RegularExpressions.MatchCollection matches = rg.Matches(sequence);
                 int count = matches.Count;
@@ -994,7 +1006,7 @@ namespace Brarolio
                     System.Text.RegularExpressions.Match m = matches[count - 1];
 
                     //indexul tagului root
-                    int indexTagRootEnd = allWithoutInvalidChars.IndexOf(m.ToString()) + m.Length - 1;
+                    int indexTagRootEnd = m.Index + m.Length - 1;
 
                     //tot ce e dupa acest tag e invalid
                     using (System.IO.StreamWriter sw = new StreamWriter(fileCorrectSintax, true)) //'true' sa seteze pe bagat mode
@@ -1006,6 +1018,9 @@ namespace Brarolio
                         sw.Close(); //Closing the file
                     }
                 }
+                // Without a closing tag to cut at, the copy gets the whole text.
+                else
+                    System.IO.File.WriteAllText(fileCorrectSintax, allWithoutInvalidChars);
             }
         }
 

@@ -365,8 +365,9 @@ namespace Brarolio
             response = this.serverGetFileList(ao.Email, token);
             string[] sFiles = response.Split(serverResponseDelimiter);
 
-            // Every line, including an empty one, must split into exactly three fields, or the
-            // whole sync stops before anything is deleted or downloaded.
+            // Every line, including an empty one, must split into exactly three fields, and a
+            // "V|fail|" answer shows its message; either stops the whole sync before anything is
+            // deleted or downloaded.
             foreach (string sFile in sFiles)
             {
                 string[] sFileInfo = sFile.Split(serverDelimiter);
@@ -374,6 +375,13 @@ namespace Brarolio
                 if (sFileInfo.Length != 3)
                 {
                     insertMessage("Eroare raspuns server: raspuns invalid");
+                    insertMessage("_reset_");
+                    return;
+                }
+
+                if (sFileInfo[0] == "V" && sFileInfo[1] == "fail")
+                {
+                    insertMessage(sFileInfo[2]);
                     insertMessage("_reset_");
                     return;
                 }
@@ -465,7 +473,8 @@ namespace Brarolio
 
                     insertMessage("Descarcare fisier " + fileName + " incheiata cu succes!");
 
-                    // An empty body is not written, and it does not count as an update.
+                    // An empty body is not written, and neither it nor a failed write counts as an
+                    // update.
                     if (response2 != null && response2.Length > 0)
                     {
                         try
@@ -476,6 +485,7 @@ namespace Brarolio
                         catch (Exception ex)
                         {
                             insertMessage("Eroare la salvarea fisierului " + fileName + " in " + savePath + ": " + ex.Message);
+                            continue;
                         }
                     }
                     else

@@ -102,6 +102,8 @@ namespace Brarolio
 
 							inputStream.Close();
 						}
+						// The transformer's piece is not needed once it is appended.
+						File.Delete(file);
 					}
 
 					outputStream.Close();

@@ -71,6 +71,18 @@ namespace Brarolio.Tests
 		}
 
 		[Fact]
+		public void StartRunKeepsTheConfigsWhenTheFileListFails()
+		{
+			AppOptions ao = signIn(TestData.Password);
+			Directory.Delete(Path.Combine(portalFolder, "xml"), true);
+
+			new FormServerProcess()._runAllAtBegin();
+
+			Assert.Equal("Eroare conectare la server: verificati adresa!", messages[messages.Count - 1]);
+			Assert.Equal(2, Directory.GetFiles(ao.PathConfig, "*", SearchOption.AllDirectories).Length);
+		}
+
+		[Fact]
 		public void UploadAnswers101ForAFileInTheZipAnd102ForOneMissing()
 		{
 			AppOptions ao = signIn(TestData.Password);

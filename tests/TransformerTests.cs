@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Brarolio.lorrevex;
 using Xunit;
 
@@ -31,6 +32,8 @@ namespace Brarolio.Tests
 		public void TransformWritesHeadersAndOneInsertPerElement()
 		{
 			AppOptions ao = TestData.OptionsWithConfigs();
+			string config = Path.Combine(ao.PathConfigXML, "siui-raport-lunar.xml");
+			File.WriteAllText(config, File.ReadAllText(config).Replace("<attr name=\"cnp\"/>", "<attr name=\"cnp\"/><!-- CNP -->"));
 			FileTransformer transformer = FileTransformerCollection.LoadFromFolder(ao.PathConfigXML).Analyze(TestData.Sample);
 			ListFileClass lf = new ListFileClass(TestData.SampleVariant("raport.xml", "Popescu", "Pope's\\cu"));
 			lf.Transformer = transformer;
@@ -58,6 +61,27 @@ namespace Brarolio.Tests
 			ListFileClass unknown = new ListFileClass(TestData.Sample);
 			unknown.TransformAndConcat();
 			Assert.False(unknown.IsTransformed);
+		}
+
+		[Fact]
+		public void MalformedReportsWithOneNameGetACleanedCopyEach()
+		{
+			string name = "raport-" + Guid.NewGuid().ToString("N") + ".xml";
+			string report = File.ReadAllText(TestData.Sample).TrimEnd();
+			string nested = "<?xml version=\"1.0\"?>\n<lista>\n<lista>a</lista>\n</lista>";
+			string first = Path.Combine(TestData.NewFolder(), name), second = Path.Combine(TestData.NewFolder(), name);
+			File.WriteAllText(first, "xx" + report + "\n");
+			File.WriteAllText(second, "yy" + nested + "\n");
+			MethodInfo removeInvalidChars = typeof(FormMain).GetMethod("removeInvalidChars", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			using (FormMain form = new FormMain())
+			{
+				removeInvalidChars.Invoke(form, new object[] { first });
+				removeInvalidChars.Invoke(form, new object[] { second });
+			}
+
+			Assert.Equal(new string[] { nested, report },
+				Directory.GetFiles(Path.GetTempPath(), "*" + name).Select(File.ReadAllText).OrderBy(t => t.Length));
 		}
 
 		[Fact]

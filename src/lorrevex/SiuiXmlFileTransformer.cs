@@ -89,8 +89,8 @@ namespace Brarolio.lorrevex
 		/// </summary>
 		protected String TransName
 		{
-			get { return doc.DocumentElement.Attributes["name"] + " " +
-					 doc.DocumentElement.Attributes["version"]; }
+			get { return doc.DocumentElement.Attributes["name"].Value + " " +
+					 doc.DocumentElement.Attributes["version"].Value; }
 		}
 		
 		/// <summary>
@@ -136,6 +136,8 @@ namespace Brarolio.lorrevex
 						// Reset for each schema, because the field keeps its value from earlier
 						// files and schemas.
 						hasError=0;
+						// The reader is closed also when reading throws on a malformed file.
+						using (reader)
 						while( reader.Read() ) {
 							if (reader.NodeType==XmlNodeType.Element) {
 								// Only the root element's xmlns is compared with the schema target
@@ -210,7 +212,8 @@ namespace Brarolio.lorrevex
 			// Writers are rebuilt on each import; two "file" entries with the same id throw on
 			// Add.
 			pWriters = new Hashtable();
-			Hashtable outFiles = new Hashtable();
+			// Ordered, so the pieces are returned in the order the files are configured.
+			System.Collections.Specialized.OrderedDictionary outFiles = new System.Collections.Specialized.OrderedDictionary();
 			string rnd = randomId.ToString();
 			// Captura os dados dos arquivos de saída
 			foreach (XmlNode node in importNode.ChildNodes) {
@@ -309,6 +312,8 @@ namespace Brarolio.lorrevex
 			if (writer==null) return;
 			string line = "";
 			foreach (XmlNode attrN in nodeD.ChildNodes) {
+				// Comments and other non-element nodes hold no field.
+				if (attrN.NodeType!=XmlNodeType.Element) continue;
 				string val = "";
 				if (attrN.Name=="attr") {
 					val = node[attrN.Attributes["name"].Value];
