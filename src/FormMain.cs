@@ -543,12 +543,9 @@ namespace Brarolio
                     {
                         if (!isValidXML(fileName))
                         {
-                            // The cleaned copy is written to the temp folder under the original
-                            // file name, prefixed with the hash of the chosen file's full path.
-                            // The list then shows and analyzes that copy, so two chosen files with
-                            // the same name get their own copies, and the same file chosen again
-                            // is found in the list by its copy.
-                            string tempFileName = System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(fileName).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(fileName);
+                            // The list shows and analyzes the cleaned copy, so the same file
+                            // chosen again is found in the list by its copy.
+                            string tempFileName = cleanedCopyPath(fileName);
 
                             if (alreadyHasFile(tempFileName))
                             {
@@ -965,14 +962,22 @@ namespace Brarolio
             this.updateForm();
         }
 
+        // The cleaned copy goes to the temp folder under the original file name, prefixed with
+        // the hash of the chosen file's full path, so two chosen files with the same name get
+        // their own copies.
+        private string cleanedCopyPath(string file)
+        {
+            return System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(file).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(file);
+        }
+
         //elimina caracterele interzise
         private void removeInvalidChars(string file)
         {
             //creeaza fisierul
-            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(file).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(file));
+            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(cleanedCopyPath(file));
             fileRemoveInvalidChars.Close();
 
-            string fileCorrectSintax = System.IO.Path.GetTempPath() + System.IO.Path.GetFullPath(file).GetHashCode().ToString("x8") + "_" + System.IO.Path.GetFileName(file);
+            string fileCorrectSintax = cleanedCopyPath(file);
 
             if (System.IO.File.Exists(fileCorrectSintax) == true)
             {
