@@ -625,7 +625,7 @@ namespace Brarolio
 
                     this.lv.Items.Remove(item);
 
-                    if (System.IO.Path.GetTempPath().ToString().Equals(tempPath) && System.IO.File.Exists(filePath))
+                    if (System.IO.Path.GetTempPath().Equals(tempPath) && System.IO.File.Exists(filePath))
                     {
                         System.IO.File.Delete(filePath);
                     }
@@ -707,7 +707,6 @@ namespace Brarolio
             System.Collections.Hashtable htFilesToServer = new System.Collections.Hashtable();
             System.Collections.Specialized.NameValueCollection fileNames = new System.Collections.Specialized.NameValueCollection();
             int fileIndex = 1;
-            // The read size in the copy loop must match this buffer length.
             byte[] bBuffer = new byte[16384];
             string destFile = System.IO.Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
             // The GUID name keeps each archive in the temp folder distinct between sends.
@@ -740,7 +739,7 @@ namespace Brarolio
                             entry.Size = fis.Length;
                             zos.PutNextEntry(entry);
                             int count = 0;
-                            while ((count = fis.Read(bBuffer, 0, 16384)) > 0)
+                            while ((count = fis.Read(bBuffer, 0, bBuffer.Length)) > 0)
                             {
                                 zos.Write(bBuffer, 0, count);
                             }
@@ -848,7 +847,7 @@ namespace Brarolio
 
                             // Only the cleaned copies in the temp folder are deleted before the
                             // list is cleared.
-                            if (System.IO.Path.GetTempPath().ToString().Equals(tempPath) && System.IO.File.Exists(filePath))
+                            if (System.IO.Path.GetTempPath().Equals(tempPath) && System.IO.File.Exists(filePath))
                             {
                                 System.IO.File.Delete(filePath);
                             }
@@ -893,7 +892,7 @@ namespace Brarolio
                     string tempPath = System.IO.Path.GetDirectoryName(item.Text) + "\\";
                     string filePath = item.Text;
 
-                    if (System.IO.Path.GetTempPath().ToString().Equals(tempPath) && System.IO.File.Exists(filePath))
+                    if (System.IO.Path.GetTempPath().Equals(tempPath) && System.IO.File.Exists(filePath))
                     {
                         System.IO.File.Delete(filePath);
                     }
@@ -945,7 +944,7 @@ namespace Brarolio
                 string tempPath = System.IO.Path.GetDirectoryName(item.Text) + "\\";
                 string filePath = item.Text;
 
-                if (System.IO.Path.GetTempPath().ToString().Equals(tempPath) && System.IO.File.Exists(filePath))
+                if (System.IO.Path.GetTempPath().Equals(tempPath) && System.IO.File.Exists(filePath))
                 {
                     System.IO.File.Delete(filePath);
                 }
@@ -999,9 +998,7 @@ namespace Brarolio
                 //compilam pattern ul si ii aplicam proprietatile cerute
                 System.Text.RegularExpressions.Regex rg = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.IgnorePatternWhitespace);
 
-                string sequence = allWithoutInvalidChars;
-
-                System.Text.RegularExpressions.MatchCollection matches = rg.Matches(sequence);
+                System.Text.RegularExpressions.MatchCollection matches = rg.Matches(allWithoutInvalidChars);
                 int count = matches.Count;
 
                 //daca are matches

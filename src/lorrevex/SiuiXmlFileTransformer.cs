@@ -293,7 +293,7 @@ namespace Brarolio.lorrevex
 			this._closeAllFiles(pWriters);
 			ArrayList res = new ArrayList();
 			foreach (string writeInfoKey in outFiles.Keys) {
-				res.Add((string)outFiles[writeInfoKey]);
+				res.Add(outFiles[writeInfoKey]);
 			}
 			return res;
 		}
