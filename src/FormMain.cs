@@ -956,8 +956,8 @@ namespace Brarolio
         //buton user name
         void userNameLabel_Click(object sender, EventArgs e)
         {
-            FormOptions form1 = new FormOptions();
-            form1.ShowDialog();
+            FormOptions fo = new FormOptions();
+            fo.ShowDialog();
             this.updateForm();
         }
 

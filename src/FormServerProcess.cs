@@ -277,8 +277,8 @@ namespace Brarolio
             }
             else
             {
-                FormServerResponse fSRp = new FormServerResponse(sFileResponses);
-                fSRp.ShowDialog();
+                FormServerResponse responseForm = new FormServerResponse(sFileResponses);
+                responseForm.ShowDialog();
             }
        
             insertMessage("_success_");
@@ -451,7 +451,7 @@ namespace Brarolio
                     string filePath = "/file/" + fileExt + "/" + fileName;
                     string savePath = fileExt == "xml" ? ao.PathConfigXML : ao.PathConfigXSD;
                     string targetPath = savePath + System.IO.Path.DirectorySeparatorChar + fileName;
-                    byte[] response2 = null;
+                    byte[] fileContent = null;
 
                     // The file name comes from the server, so it is checked to keep writes inside
                     // the configured folder.
@@ -463,7 +463,7 @@ namespace Brarolio
 
                     try
                     {
-                        response2 = this.srv.Post(filePath, ao.Email, token);
+                        fileContent = this.srv.Post(filePath, ao.Email, token);
                     }
                     catch (Exception ex)
                     {
@@ -475,11 +475,11 @@ namespace Brarolio
 
                     // An empty body is not written, and neither it nor a failed write counts as an
                     // update.
-                    if (response2 != null && response2.Length > 0)
+                    if (fileContent != null && fileContent.Length > 0)
                     {
                         try
                         {
-                            File.WriteAllBytes(targetPath, response2);
+                            File.WriteAllBytes(targetPath, fileContent);
 
                         }
                         catch (Exception ex)
