@@ -972,11 +972,11 @@ namespace Brarolio
         //elimina caracterele interzise
         private void removeInvalidChars(string file)
         {
-            //creeaza fisierul
-            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(cleanedCopyPath(file));
-            fileRemoveInvalidChars.Close();
-
             string fileCorrectSintax = cleanedCopyPath(file);
+
+            //creeaza fisierul
+            System.IO.FileStream fileRemoveInvalidChars = System.IO.File.Create(fileCorrectSintax);
+            fileRemoveInvalidChars.Close();
 
             if (System.IO.File.Exists(fileCorrectSintax) == true)
             {
